@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface I_Queueable
+{
+    void PlaceInLine();
+}

@@ -1,0 +1,7 @@
+namespace Polybrush
+{
+    public interface z_IHasDefault
+    {
+        void SetDefaultValues();
+    }
+}
