@@ -41,6 +41,12 @@ public class CS_MainMenuController : MonoBehaviour
         Application.Quit();
     }
 
+    // called by the end event of the FadeOut clip
+    public void LoadGame()
+    {
+        SceneManager.LoadScene(1);
+    }
+
     private void PlayClickSound()
     {
         GetComponent<AudioSource>().Play();

@@ -24,6 +24,22 @@ public class CS_PickupKid : MonoBehaviour
         throwScript = GetComponent<CS_Throwing>();
     }
 
+    // Update is called once per frame
+    void Update()
+    {
+        if (Input.GetButtonDown(pickupButton) && !throwScript.kidThrowMode)
+        {
+            if (holdingKid)
+            {
+                ReleaseKid(1f);
+            }
+            else
+            {
+                InitiatePickup();
+            }
+        }
+    }
+
     private void InitiatePickup()
     {
         float smallestDist = 100f;
