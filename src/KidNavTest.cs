@@ -90,6 +90,7 @@ public class KidNavTest : MonoBehaviour, I_Queueable
         transform.SetParent(spot);
         transform.position = spot.position;
         transform.rotation = spot.rotation;
+        returnToLineTimer = 0f;
     }
 
     public void Unparent() { transform.parent = null; }

@@ -137,9 +137,11 @@ public class GameTests
         Assert.False(pickup.holdingKid);
         level.throwing.kidThrowMode = false;
 
+        kid.returnToLineTimer = 0.5f;
         Level.Press("A Button");
         Assert.Same(kid, pickup.kidBeingHeld);
         Assert.Equal("KidHoldPosition", kid.transform.parent.name);
+        Host.Step(10);
         Level.Press("A Button");
         Assert.False(pickup.holdingKid);
         Assert.False(kid.isInLine);
