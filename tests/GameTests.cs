@@ -182,6 +182,7 @@ public class GameTests
         float time = (target.position.z - start.z) / velocity.z;
         Near(target.position, start + velocity * time + Physics.gravity * (time * time / 2f));
         Assert.True(kid.isThrown);
+        Assert.True(kid.GetComponent<Animator>().GetBool("IsFlailing"));
 
         level.kids[1].PlaceInLine();
         Level.Press("X Button");
