@@ -44,7 +44,7 @@ public class CS_PickupKid : MonoBehaviour
     {
         float smallestDist = 100f;
 
-        KidNavTest kidTransform = null;
+        KidNavTest closestKid = null;
 
         Collider[] colliders = Physics.OverlapSphere(transform.position - new Vector3(0f, 1.58f, 0f), 2.5f, lostChildren);
 
@@ -57,13 +57,13 @@ public class CS_PickupKid : MonoBehaviour
             if (tempDistance < smallestDist)
             {
                 smallestDist = tempDistance;
-                kidTransform = tempKid;
+                closestKid = tempKid;
             }
         }
 
-        if(kidTransform != null)
+        if(closestKid != null)
         {
-            Pickup(kidTransform);
+            Pickup(closestKid);
         }
         else
         {
@@ -80,13 +80,13 @@ public class CS_PickupKid : MonoBehaviour
                     if (tempDistance < smallestDist)
                     {
                         smallestDist = tempDistance;
-                        kidTransform = tempKid;
+                        closestKid = tempKid;
                     }
                 }
 
-                if (kidTransform != null)
+                if (closestKid != null)
                 {
-                    Pickup(kidTransform);
+                    Pickup(closestKid);
                 }
 
             }
