@@ -181,12 +181,12 @@ public class CS_Throwing : MonoBehaviour
 
     LaunchData LaunchCalculation()
     {
-        float distHorTargetPlayer = Mathf.Clamp(maxAllowedDistance / (Vector3.Distance(throwTarget.position, transform.position + new Vector3(0f, -1.58f, 0f)) / 2f), 0.1f, 6f);
+        float arcHeight = Mathf.Clamp(maxAllowedDistance / (Vector3.Distance(throwTarget.position, transform.position + new Vector3(0f, -1.58f, 0f)) / 2f), 0.1f, 6f);
         float dYTotal = throwTarget.position.y - throwOrigin.position.y;
         Vector3 dXZTotal = new Vector3(throwTarget.position.x - throwOrigin.position.x, 0, throwTarget.position.z - throwOrigin.position.z);
-        float timeTotalFlightTime = Mathf.Sqrt(-2 * distHorTargetPlayer / Physics.gravity.y) + Mathf.Sqrt(2 * (dYTotal - distHorTargetPlayer) / Physics.gravity.y);
+        float timeTotalFlightTime = Mathf.Sqrt(-2 * arcHeight / Physics.gravity.y) + Mathf.Sqrt(2 * (dYTotal - arcHeight) / Physics.gravity.y);
 
-        Vector3 initalVelocityY = Vector3.up * Mathf.Sqrt(-2 * Physics.gravity.y * distHorTargetPlayer);
+        Vector3 initalVelocityY = Vector3.up * Mathf.Sqrt(-2 * Physics.gravity.y * arcHeight);
         Vector3 initalVelocityXZ = dXZTotal / timeTotalFlightTime;
 
         return new LaunchData(initalVelocityXZ + initalVelocityY, timeTotalFlightTime);
