@@ -198,7 +198,7 @@ public class CS_Throwing : MonoBehaviour
 
         for (int i = 0; i < throwArcResolution; i++)
         {
-            float simulationTime = (float)i / (float)throwArcResolution * data.timeToTarget;
+            float simulationTime = (float)i / throwArcResolution * data.timeToTarget;
             Vector3 displacement = data.initVelocity * simulationTime + Physics.gravity * simulationTime * simulationTime / 2f;
             Vector3 drawPoint = throwOrigin.position + displacement;
 
