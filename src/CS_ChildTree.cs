@@ -12,7 +12,7 @@ public class CS_ChildTree : MonoBehaviour
     void Start()
     {
         animator = GetComponent<Animator>();
-        childPosition = transform.Find("ChildPosition").transform;
+        childPosition = transform.Find("ChildPosition");
 
         kidStuckInTree.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
         kidStuckInTree.transform.position = childPosition.position;
