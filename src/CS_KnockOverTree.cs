@@ -106,6 +106,6 @@ public class CS_KnockOverTree : MonoBehaviour
 
     private void KnockBackKid(KidNavTest kid)
     {
-        kid.ApplyForce(kid.GetKidVelocity().normalized, 200.0f * -1);
+        kid.ApplyForce(kid.GetKidVelocity().normalized, -200.0f);
     }
 }
